@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Block : MonoBehaviour {
+	
+	GUIStyle guiStyle;
+	
+	private void OnDrawGizmos() {
+	}
+	
+}

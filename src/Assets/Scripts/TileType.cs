@@ -1,0 +1,4 @@
+public enum TileType {
+	Ground = 0,
+	Street = 1
+}
