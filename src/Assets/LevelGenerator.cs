@@ -63,7 +63,7 @@ public class LevelGenerator : MonoBehaviour
 			while (!this.m_housePlaced)
 			{
 				int m_tileIndex = Random.Range(0, this.gridTileList.Count);
-				if (this.gridTileList[m_tileIndex].tileStatus == TileStatus.Empty)
+				if (this.gridTileList[m_tileIndex].tileStatus == TileStatus.Available)
 				{
 					int m_houseIndex = Random.Range(0, this.genericBuildings.Length);
 					this.gridTileList[m_tileIndex].CheckAvailability();

@@ -36,7 +36,7 @@ public class BuildingManager : MonoBehaviour
         if(m_tileTarget == null)
             return;
 
-        if(GameData.instance.GetBuildingSize(p_healthFacilityIndex) == BuildingSize.Small)
+        if(GameData.instance.GetBuildingSize(p_healthFacilityIndex) == BuildingSize.OneTile)
         {
             m_mainTileRenderer.sprite = null;
             m_targetTileRenderer.sprite = healthFacilitiesSprites[p_healthFacilityIndex];
