@@ -21,11 +21,13 @@ namespace UnityEngine
 		public float volume = 1f;
 		public bool mute;
 		public bool loop;
+		public bool playOnAwake;
 		bool m_playing;
 		double m_playStart;
 
 		public void Play() { m_playing = true; m_playStart = PlayerLoop.s_unscaledTime; }
 		public void Stop() { m_playing = false; }
+		internal override void OnObjectActiveChanged(bool p_active) { if (p_active && playOnAwake && enabled) Play(); }
 
 		// From Play until the clip's length has passed, or Stop; a looping source plays on.
 		public bool isPlaying

@@ -108,6 +108,14 @@ namespace UnityEngine
 			return null;
 		}
 
+		public T[] GetComponents<T>()
+		{
+			var found = new List<T>();
+			foreach (Component component in m_components)
+				if (component is T match) found.Add(match);
+			return found.ToArray();
+		}
+
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool p_includeInactive)
 		{
@@ -153,6 +161,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type p_type) { return m_gameObject.GetComponent(p_type); }
+		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool p_includeInactive) { return m_gameObject.GetComponentsInChildren<T>(p_includeInactive); }
 		public void SendMessage(string p_methodName, object p_value) { m_gameObject.SendMessage(p_methodName, p_value); }

@@ -53,6 +53,16 @@ namespace UnityEngine
 			return null;
 		}
 
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			var found = new List<T>();
+			foreach (GameObject gameObject in GameObject.s_all.ToArray())
+				if (gameObject.activeInHierarchy)
+					foreach (Component component in gameObject.m_components)
+						if (component is T match) found.Add(match);
+			return found.ToArray();
+		}
+
 		// ---- Instantiate: a deep clone of the hierarchy, references inside it pointed at the clones
 		public static Object Instantiate(Object p_original) { return Clone(p_original, null); }
 		public static Object Instantiate(Object p_original, Vector3 p_position, Quaternion p_rotation) { return Clone(p_original, p_position); }
@@ -152,6 +162,14 @@ namespace UnityEngine
 			s_pendingDestroys.Add(new KeyValuePair<Object, double>(p_object, PlayerLoop.s_time + p_delay));
 		}
 
+		public static void DestroyImmediate(Object p_object)
+		{
+			if (IsNull(p_object)) return;
+			if (p_object is GameObject gameObject) gameObject.DestroyHierarchy();
+			else if (p_object is Component component && !(p_object is Transform)) component.gameObject.RemoveComponent(component);
+			else if (!(p_object is Component)) p_object.m_destroyed = true;
+		}
+
 		internal static void ProcessPendingDestroys()
 		{
 			while (true)
@@ -160,10 +178,7 @@ namespace UnityEngine
 				if (index < 0) return;
 				Object target = s_pendingDestroys[index].Key;
 				s_pendingDestroys.RemoveAt(index);
-				if (IsNull(target)) continue;
-				if (target is GameObject gameObject) gameObject.DestroyHierarchy();
-				else if (target is Component component && !(target is Transform)) component.gameObject.RemoveComponent(component);
-				else if (!(target is Component)) target.m_destroyed = true;
+				DestroyImmediate(target);
 			}
 		}
 	}
