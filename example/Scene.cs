@@ -33,7 +33,7 @@ public static class Scene
 		prefabs.gameObject.SetActive(false);
 
 		// Camera
-		GameObject cameraObject = Make("Main Camera", root);
+		GameObject cameraObject = Make("MainCamera", root);
 		cameraObject.tag = "MainCamera";
 		cameraObject.transform.position = new Vector3(-80f, 0f, -10f);
 		cameraObject.AddComponent<Camera>().orthographicSize = 5f;
@@ -563,7 +563,7 @@ public static class Scene
 		Transform points = Make("CrosswalkPoints", cross.transform).transform;
 		for (int i = 0; i < 8; i++)
 		{
-			string name = "Cross00_P" + i + (i == 2 || i == 7 ? "_toClockwise" : "_toCounterClockwise");
+			string name = "Cross00_P" + i + "_to";
 			name = i == 2 || i == 7 ? name.PadRight(25, '_') + (i == 2 ? "3" : "9") : name.PadRight(26, '_') + (i == 3 ? "4" : "1");
 			var point = Point(name, points, -0.5f + i / 7f, 0f).gameObject.AddComponent<SidewalkPoint>();
 			point.neighborPoints = new SidewalkPoint[1];
