@@ -266,7 +266,7 @@ public static class Scene
 		ambulancePrefab.SetActive(false);
 		ambulancePrefab.AddComponent<SpriteRenderer>();
 		var ambulance = ambulancePrefab.AddComponent<Ambulance>();
-		ambulance.speed = 3f;
+		ambulance.speed = 5f;
 		ambulance.NESprite = Blank("AmbulanceNE");
 		ambulance.SWSprite = Blank("AmbulanceSW");
 		ambulance.m_path = new List<StreetPoint>();
@@ -544,7 +544,8 @@ public static class Scene
 			point.clockwise = p_clockwise;
 			point.debugPath = true;
 			point.isSpawnPoint = Mathf.Abs(at[i].x) > 4f && Mathf.Abs(at[i].y) > 2f;
-			int street = Nearest(p_ring, point.transform.position);
+			// The ambulance searches along the street beside the way to the next point.
+			int street = Nearest(p_ring, point.transform.position + (Vector3)((at[(i + 1) % at.Count] - at[i]) * 0.5f));
 			point.ambulanceInitialSearchingPoint = p_ring[(street + p_ring.Count - 2) % p_ring.Count];
 			point.ambulanceFinalSearchingPoint = p_ring[(street + 2) % p_ring.Count];
 			loop.Add(point);

@@ -1,0 +1,129 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The rules, branches and error paths that the jobs rest on.
+public class RuleTests
+{
+	[Fact]
+	public void GameDataLoadsTheLevelTableAndReadsLevelsPastTenAsTen()
+	{
+		var gameObject = new GameObject("GameData");
+		gameObject.SetActive(false);
+		var gameData = gameObject.AddComponent<GameData>();
+		gameData.youngDiseaseProbability = new int[4];
+		gameData.elderDiseaseProbability = new int[4];
+		gameObject.SetActive(true);
+
+		gameData.UpdateLevelData(0);
+		Assert.Equal(10, gameData.totalPeople);
+		Assert.Equal(0.25f, gameData.gridTilesOccupation);
+		Assert.Equal(100, gameData.youngProbability + gameData.elderProbability);
+		gameData.UpdateLevelData(14);
+		Assert.Equal(30, gameData.totalPeople);
+		Assert.Equal(new[] { 20, 20, 30, 30 }, gameData.youngDiseaseProbability);
+		Object.DestroyImmediate(gameObject);
+	}
+
+	[Fact]
+	public void DiseaseDrawFollowsTheAgeGroupsProbabilities()
+	{
+		new Game();
+		GameData gameData = GameData.instance;
+		gameData.youngDiseaseProbability = new[] { 0, 0, 100, 0 };
+		gameData.elderDiseaseProbability = new[] { 50, 0, 0, 50 };
+		Assert.All(Enumerable.Range(0, 50), i => Assert.Equal(3, gameData.GetDiseaseType(true)));
+		int[] elder = Enumerable.Range(0, 200).Select(i => gameData.GetDiseaseType(false)).ToArray();
+		Assert.Equal(new[] { 1, 4 }, elder.Distinct().OrderBy(d => d));
+		gameData.youngDiseaseProbability = new[] { 0, 0, 0, 0 };
+		Assert.Equal(1, gameData.GetDiseaseType(true));
+	}
+
+	[Fact]
+	public void GeneratedHousesTakeTheLevelsShareOfEachBlock()
+	{
+		var game = new Game();
+		game.StartLevel1();
+		LevelGenerator generator = Game.Controller.GetCurrentLevelGenerator();
+		generator.ClearLevel();
+		Assert.DoesNotContain(Game.Tiles(), t => t.tileStatus == TileStatus.Building);
+		generator.GeneratesLevel(0.5f);
+		Assert.All(generator.blockList, b => Assert.Equal(4, b.GetComponentsInChildren<GridTile>().Count(t => t.tileStatus == TileStatus.Building)));
+	}
+
+	[Fact]
+	public void ObjectiveNeedsTheCuredAndFewerDeadThanTheMaximum()
+	{
+		new Game().StartLevel1();
+		Transform somewhere = Camera.main.transform;
+		for (int i = 0; i < 6; i++) Game.Controller.PersonCured(somewhere, 10);
+		for (int i = 0; i < 4; i++) Game.Controller.PersonDied(somewhere, 10);
+		Assert.Equal("O objetivo não foi atingido!", Game.Text("ObjectiveText"));
+
+		new Game().StartLevel1();
+		for (int i = 0; i < 7; i++) Game.Controller.PersonCured(Camera.main.transform, 10);
+		for (int i = 0; i < 3; i++) Game.Controller.PersonDied(Camera.main.transform, 10);
+		Assert.Equal("O objetivo foi atingido!", Game.Text("ObjectiveText"));
+		Assert.NotNull(GameObject.Find("NextStageButton"));
+		Assert.Equal("7/10", Game.Text("TotalCuredText"));
+	}
+
+	[Fact]
+	public void TimeRunningOutEndsTheStage()
+	{
+		var game = new Game();
+		game.StartLevel1();
+		game.Run("click PlayButton", "wait 0.5");
+		Game.Controller.gameTimer.remainingTime = 1;
+		game.Run("wait 1");
+		Assert.True(Game.Visible("StageOverWindow"));
+	}
+
+	[Fact]
+	public void CallsWaitInAQueueUntilAnAmbulanceIsFree()
+	{
+		var game = new Game();
+		game.StartLevel1();
+		game.Run("click PlayButton", "wait 1.5");
+		AmbulanceController ambulances = AmbulanceController.instance;
+		Person[] people = Game.People().Where(p => p.personWalk.startingPoint.ambulanceFinalSearchingPoint).Take(2).ToArray();
+		foreach (Person person in people) ambulances.PersonNeedAmbulance(person.personWalk.startingPoint, person);
+		Assert.Equal(people, ambulances.m_peopleNeedingAmbulance);
+		ambulances.PersonDied(people[1]);
+		Assert.Equal(new[] { people[0] }, ambulances.m_peopleNeedingAmbulance);
+		Assert.Null(ambulances.GetAvailableAmbulance());
+		game.Build(3);
+		Assert.Empty(ambulances.m_peopleNeedingAmbulance);
+		Assert.Same(people[0], Object.FindObjectOfType<Ambulance>().personToTake);
+	}
+
+	[Fact]
+	public void TileStatusFollowsBuildingsAndFacilities()
+	{
+		var game = new Game();
+		game.StartLevel1();
+		GridTile tile = Game.FreeTile(true);
+		tile.PlaceGenericBuilding(null, BuildingSize.TwoTilesHorizontal);
+		Assert.Equal(TileStatus.Building, tile.tileStatus);
+		Assert.Equal(TileStatus.Building, tile.horizontalSecondTile.tileStatus);
+		tile.RemoveGenericBuilding();
+		Assert.Equal(TileStatus.Available, tile.horizontalSecondTile.tileStatus);
+		tile.buildingFacilityDefaultOrderLayer = 12;
+		tile.SetStatus(TileStatus.Available);
+		Assert.Equal(TileStatus.Unavailable, tile.tileStatus);
+		game.Touch(tile.transform.position);
+		Assert.False(UIController.instance.IsShowingBuildingMenu());
+	}
+
+	[Fact]
+	public void RepeatingRestoresTheStagesMoneyAndPoints()
+	{
+		var game = new Game();
+		game.StartLevel1();
+		game.Run("call GameController NextStage", "wait 0.1");
+		game.Build(1);
+		game.Run("call GameController ExtraPoints 40", "call GameController RepeatStage");
+		Assert.Equal(6000, Game.Controller.GetTotalMoney());
+		Assert.Equal(0, Game.Controller.pointsIndicator.GetTotalPoints());
+	}
+}
