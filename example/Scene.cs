@@ -431,7 +431,11 @@ public static class Scene
 			pathfinding.a = ring[1];
 			pathfinding.b = ring[5];
 		}
-		if (p_blocks > 1) MakeCrosswalks(generatorObject.transform, blocks[0], blocks[1]);
+		if (p_index == 1)
+		{
+			blocks[1].gameObject.AddComponent<BlockSetter>().blockName = "Block02";
+			MakeCrosswalks(generatorObject.transform, blocks[0], blocks[1]);
+		}
 		return generatorObject;
 	}
 
@@ -492,7 +496,6 @@ public static class Scene
 		GameObject blockObject = Make(blockName, p_generator);
 		blockObject.transform.localPosition = new Vector3(10f * p_index, 0f, 0f);
 		blockObject.AddComponent<Block>();
-		blockObject.AddComponent<BlockSetter>().blockName = blockName;
 
 		Transform tilesHolder = Make("GridTiles", blockObject.transform).transform;
 		var tiles = new GridTile[8];
@@ -553,7 +556,7 @@ public static class Scene
 		for (int i = 0; i < loop.Count; i++) loop[i].neighborPoints = new[] { loop[(i + 1) % loop.Count] };
 	}
 
-	// The level maker's crosswalks between the first two blocks, as the tools index them.
+	// The level maker's crosswalks between the two blocks of the first map, as the tools index them.
 	static void MakeCrosswalks(Transform p_generator, Transform p_lower, Transform p_higher)
 	{
 		GameObject cross = Make("Cross_00_00", p_generator);
