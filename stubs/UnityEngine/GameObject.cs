@@ -219,6 +219,10 @@ namespace UnityEngine
 			{
 				Debug.LogException(exception.InnerException);
 			}
+			catch (ArgumentException exception)
+			{
+				Debug.LogException(exception);
+			}
 			return true;
 		}
 

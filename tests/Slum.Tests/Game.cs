@@ -21,6 +21,7 @@ public class Game
 	{
 		Application.logMessageReceived += (p_condition, p_stackTrace, p_type) =>
 		{
+			if (s_current == null) return;
 			s_current.log.Add(p_condition);
 			if (p_type == LogType.Error || p_type == LogType.Exception) s_current.errors.Add(p_condition + p_stackTrace);
 		};
