@@ -126,8 +126,7 @@ namespace UnityEngine
 
 		void Collect<T>(List<T> p_found, bool p_includeInactive)
 		{
-			foreach (Component component in m_components)
-				if (component is T match) p_found.Add(match);
+			p_found.AddRange(GetComponents<T>());
 			foreach (Transform child in transform.m_children)
 				if (p_includeInactive || child.gameObject.m_activeSelf) child.gameObject.Collect(p_found, p_includeInactive);
 		}

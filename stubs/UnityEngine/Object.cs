@@ -43,23 +43,17 @@ namespace UnityEngine
 		public override bool Equals(object p_other) { return ReferenceEquals(this, p_other); }
 		public override int GetHashCode() { return m_instanceId; }
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type p_type)
+		public static T FindObjectOfType<T>() where T : Object
 		{
-			foreach (GameObject gameObject in GameObject.s_all.ToArray())
-				if (gameObject.activeInHierarchy)
-					foreach (Component component in gameObject.m_components)
-						if (p_type.IsInstanceOfType(component)) return component;
-			return null;
+			T[] found = FindObjectsOfType<T>();
+			return found.Length > 0 ? found[0] : null;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			var found = new List<T>();
 			foreach (GameObject gameObject in GameObject.s_all.ToArray())
-				if (gameObject.activeInHierarchy)
-					foreach (Component component in gameObject.m_components)
-						if (component is T match) found.Add(match);
+				if (gameObject.activeInHierarchy) found.AddRange(gameObject.GetComponents<T>());
 			return found.ToArray();
 		}
 

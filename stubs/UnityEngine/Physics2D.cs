@@ -99,12 +99,7 @@ namespace UnityEngine
 
 		static List<Collider2D> ActiveColliders()
 		{
-			var colliders = new List<Collider2D>();
-			foreach (GameObject gameObject in GameObject.s_all)
-				if (gameObject.activeInHierarchy)
-					foreach (Component component in gameObject.m_components)
-						if (component is Collider2D collider && collider.enabled) colliders.Add(collider);
-			return colliders;
+			return new List<Collider2D>(Object.FindObjectsOfType<Collider2D>()).FindAll(collider => collider.enabled);
 		}
 
 		// The scripts cast with a zero 2D direction: the hit is the collider that holds the point.

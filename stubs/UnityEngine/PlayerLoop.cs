@@ -21,13 +21,13 @@ namespace UnityEngine
 			s_time += Time.deltaTime;
 			s_unscaledTime += p_frameTime;
 
-			foreach (MonoBehaviour behaviour in ActiveBehaviours())
+			foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>())
 				if (!behaviour.m_started && behaviour.m_awoken && behaviour.isActiveAndEnabled)
 				{
 					behaviour.m_started = true;
 					behaviour.Call("Start");
 				}
-			foreach (MonoBehaviour behaviour in ActiveBehaviours())
+			foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>())
 				if (behaviour.m_started && behaviour.isActiveAndEnabled && !behaviour.m_destroyed)
 					behaviour.Call("Update");
 			foreach (Coroutine coroutine in s_coroutines.ToArray())
@@ -35,22 +35,10 @@ namespace UnityEngine
 				if (coroutine.m_stopped) s_coroutines.Remove(coroutine);
 				else if (coroutine.m_steppedFrame != Time.frameCount && coroutine.m_resumeAt <= s_time + 1e-5) coroutine.Step();
 			}
-			foreach (GameObject gameObject in GameObject.s_all.ToArray())
-				if (gameObject.activeInHierarchy)
-					foreach (Component component in gameObject.m_components.ToArray())
-						if (component is Animator animator && animator.enabled) animator.Advance(Time.deltaTime);
+			foreach (Animator animator in Object.FindObjectsOfType<Animator>())
+				if (animator.enabled) animator.Advance(Time.deltaTime);
 			Physics2D.CheckTriggers();
 			Object.ProcessPendingDestroys();
-		}
-
-		static List<MonoBehaviour> ActiveBehaviours()
-		{
-			var behaviours = new List<MonoBehaviour>();
-			foreach (GameObject gameObject in GameObject.s_all.ToArray())
-				if (gameObject.activeInHierarchy)
-					foreach (Component component in gameObject.m_components)
-						if (component is MonoBehaviour behaviour) behaviours.Add(behaviour);
-			return behaviours;
 		}
 	}
 
