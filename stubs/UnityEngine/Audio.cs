@@ -44,7 +44,8 @@ namespace UnityEngine
 	}
 
 	// The animator controller is reduced to an entry state and timed transitions, which the host
-	// sets as the controller asset would; the object's enabling starts it again at the entry state.
+	// sets as the controller asset would. It goes back to the entry state when it or its object turns
+	// on or off, as Unity's does (keepAnimatorStateOnDisable off).
 	public class Animator : Behaviour
 	{
 		[System.Serializable]
@@ -67,7 +68,8 @@ namespace UnityEngine
 		public void Play(string p_stateName) { m_state = p_stateName; m_stateTime = 0f; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int p_layerIndex) { return new AnimatorStateInfo(m_state); }
 
-		internal override void OnObjectActiveChanged(bool p_active) { if (p_active) Play(entryState); }
+		internal override void OnObjectActiveChanged(bool p_active) { Play(entryState); }
+		internal override void OnEnabledChanged(bool p_enabled) { Play(entryState); }
 
 		internal void Advance(float p_deltaTime)
 		{

@@ -313,18 +313,29 @@ public class JobTests
 	public void NextRepeatJumpAndQuit()
 	{
 		var game = new Game();
+		// Everyone dies in a stage; the pooled people spawn again alive in the stage after it.
+		System.Action<int> playAfterDeaths = p_total =>
+		{
+			game.Run("click StageStartCloseButton", "click PlayButton", "wait 4");
+			Assert.Equal(p_total, Game.People().Length);
+			Assert.All(Game.People(), p => Assert.True(p.life > 50f));
+			foreach (Person person in Game.People()) person.life = 0.1f;
+			game.Run("wait 1.5");
+		};
 		game.StartLevel1();
 		game.Build(1);
-		game.Run("click PlayButton", "wait 3", "call GameController RepeatStage");
+		game.Run("click PlayButton", "wait 1.5");
+		foreach (Person person in Game.People()) person.life = 0.1f;
+		game.Run("wait 1.5", "click RepeatStageButton");
 		Assert.Equal(3000, Game.Controller.GetTotalMoney());
 		Assert.All(Game.Tiles(), t => Assert.NotEqual(TileStatus.HealthFacility, t.tileStatus));
 		Assert.Empty(Game.People());
-		game.Run("click StageStartCloseButton");
-		game.Build(1);
+		playAfterDeaths(10);
 		game.Run("call GameController NextStage", "wait 0.1");
-		Assert.Equal(2500 + 3000, Game.Controller.GetTotalMoney());
+		Assert.Equal(3000 + 3000, Game.Controller.GetTotalMoney());
 		Assert.Equal("Fase 2", Game.Text("StageTitle"));
 		Assert.Equal("0/12", Game.Text("CuredText"));
+		playAfterDeaths(12);
 		game.Run("call GameController JumpStage", "wait 0.1");
 		Assert.NotNull(GameObject.Find("LevelGenerator2(Clone)"));
 		Assert.Null(GameObject.Find("LevelGenerator1(Clone)"));
