@@ -8,8 +8,20 @@ namespace UnityEngine
 	{
 		internal Transform m_parent;
 		internal readonly List<Transform> m_children = new List<Transform>();
-		public Vector3 localPosition;
+		Vector3 m_localPosition;
 		public Vector3 localScale = Vector3.one;
+
+		// A position that holds NaN is refused with an error, and the old one kept, as Unity does.
+		public Vector3 localPosition
+		{
+			get { return m_localPosition; }
+			set
+			{
+				if (float.IsNaN(value.x) || float.IsNaN(value.y) || float.IsNaN(value.z))
+					Debug.LogError("transform.position assignment attempted for '" + name + "' is not valid. Input position is " + value + ".");
+				else m_localPosition = value;
+			}
+		}
 
 		public Vector3 position
 		{

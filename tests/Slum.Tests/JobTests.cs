@@ -360,6 +360,13 @@ public class JobTests
 		game.Run("call MainCamera CentralizeCameraOnMap", "wait 3");
 		Assert.Equal(Game.Controller.GetCurrentLevelGenerator().centralCameraPoint, camera.transform.position);
 		Assert.Equal(6.5f, camera.orthographicSize, 2);
+		// A tile touched while paused: the camera waits, and moves there once play resumes.
+		GridTile tile = Game.FreeTile(false);
+		game.Run("click PlayButton", "click PauseButton", "wait 1");
+		game.Touch(tile.transform.position);
+		game.Run("wait 1", "click PlayButton", "wait 3");
+		Vector3 block = tile.transform.parent.parent.position;
+		Assert.Equal(new Vector3(block.x + 9.15f, block.y + 2.85f, -5f), camera.transform.position);
 	}
 
 	[Fact]
