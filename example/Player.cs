@@ -33,12 +33,13 @@ public class Player
 			case "call": Call(words[1], words[2], words.Length > 3 ? words[3] : null); break;
 			case "touch":
 				Input.mousePosition = new Vector3(Number(words[1]), Number(words[2]), 0f);
-				UnityEngine.Object.FindObjectOfType<InputManager>().ScreenTouched();
+				Handle(UnityEngine.Object.FindObjectOfType<InputManager>().ScreenTouched);
 				break;
 			case "drag":
 				var inputManager = UnityEngine.Object.FindObjectOfType<InputManager>();
-				inputManager.ScreenDrag(new PointerEventData(EventSystem.current) { delta = new Vector2(Number(words[1]), Number(words[2])) });
-				inputManager.EndDrag();
+				var pointer = new PointerEventData(EventSystem.current) { delta = new Vector2(Number(words[1]), Number(words[2])) };
+				Handle(() => inputManager.ScreenDrag(pointer));
+				Handle(inputManager.EndDrag);
 				break;
 			case "scroll":
 				Input.SetAxis("Mouse ScrollWheel", Number(words[1]));
@@ -71,7 +72,21 @@ public class Player
 			if (group != null && !group.blocksRaycasts) button = null;
 		}
 		if (button == null) { m_out.WriteLine("no clickable button " + p_name); return; }
-		button.onClick.Invoke();
+		Handle(button.onClick.Invoke);
+	}
+
+	// What an input handler throws is logged and the game goes on, as Unity's event system does;
+	// the player loop's messages and coroutines log theirs themselves.
+	static void Handle(Action p_handler)
+	{
+		try
+		{
+			p_handler();
+		}
+		catch (Exception exception)
+		{
+			Debug.LogException(exception);
+		}
 	}
 
 	// SendMessage, as a UI event, an event trigger, a context menu or the editor calls it.

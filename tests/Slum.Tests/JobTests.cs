@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -287,6 +288,13 @@ public class JobTests
 		Person person = Game.People().First(p => p.isYoung && p.diseaseType == DiseaseType.Simple);
 		person.life = 19.9f;
 		Assert.True(Game.WaitUntil(() => Object.FindObjectsOfType<Ambulance>().Length > 0, 2f));
+		// A second Emergência, built while an ambulance is out, gets three ambulances of its own.
+		game.Run("call MoneyIndicator SetMoney 2000");
+		GridTile second = game.Build(3);
+		List<Ambulance> ambulances = AmbulanceController.instance.m_ambulances;
+		Assert.Equal(6, ambulances.Count);
+		Assert.Equal(3, ambulances.Count(a => a.emergencyServing.parent == emergency.transform));
+		Assert.Equal(3, ambulances.Count(a => a.emergencyServing.parent == second.transform));
 		Assert.True(Game.WaitUntil(() => person.isTreating, 90f));
 		Assert.Equal(emergency.GetComponent<PolygonCollider2D>().bounds.center, person.transform.position);
 		Assert.Empty(game.errors);

@@ -96,7 +96,7 @@ public class AmbulanceController : MonoBehaviour
 			}
 		}
 
-		if(m_totalAvailableAmbulances == transform.childCount)
+		if(m_ambulances.Count == transform.childCount)
 		{
 			var newAmbulance = Instantiate(ambulancePrefab, Vector3.zero, Quaternion.identity) as GameObject;
 			newAmbulance.transform.SetParent(transform);
