@@ -61,7 +61,8 @@ public class Player
 
 	static float Number(string p_word) { return float.Parse(p_word, s_invariant); }
 
-	// A button takes the click when it is active and no canvas group above it blocks raycasts.
+	// A button takes the click when it is active, no canvas group above it blocks raycasts and no
+	// graphic lies over it.
 	void Click(string p_name)
 	{
 		GameObject target = GameObject.Find(p_name);
@@ -71,8 +72,24 @@ public class Player
 			var group = t.GetComponent<CanvasGroup>();
 			if (group != null && !group.blocksRaycasts) button = null;
 		}
+		if (button != null && Covered(button.transform)) button = null;
 		if (button == null) { m_out.WriteLine("no clickable button " + p_name); return; }
 		Handle(button.onClick.Invoke);
+	}
+
+	// An active graphic drawn after it among its siblings, whose rect holds its position, takes its touch.
+	static bool Covered(Transform p_transform)
+	{
+		Transform parent = p_transform.parent;
+		for (int i = p_transform.GetSiblingIndex() + 1; parent != null && i < parent.childCount; i++)
+		{
+			var graphic = parent.GetChild(i).GetComponent<Graphic>();
+			if (graphic == null || !graphic.isActiveAndEnabled) continue;
+			Rect rect = ((RectTransform)graphic.transform).rect;
+			Vector3 offset = p_transform.position - graphic.transform.position;
+			if (offset.x > rect.x && offset.x < rect.xMax && offset.y > rect.y && offset.y < rect.yMax) return true;
+		}
+		return false;
 	}
 
 	// What an input handler throws is logged and the game goes on, as Unity's event system does;

@@ -143,10 +143,6 @@ public static class Scene
 		buildingMenu.priceText = MakeText("PriceText", right);
 		buildingMenu.capacityText = MakeText("CapacityText", right);
 		buildingMenu.emergencyExtraDetailsText = Group("EmergencyExtraDetails", right, 0f);
-		buildingMenu.noSpaceConfirmation = MakeText("NoSpace", right, "Não há espaço").gameObject;
-		buildingMenu.noMoneyConfirmation = MakeText("NoMoney", right, "Dinheiro insuficiente").gameObject;
-		buildingMenu.notAccessibleConfirmation = MakeText("NotAccessible", right, "Não acessível").gameObject;
-		buildingMenu.notAccessibleConfirmation.SetActive(false);
 		var facilitiesMenu = Make("HealthFacilitiesMenu", buildingMenu.leftSide.transform).AddComponent<HealthFacilitiesMenu>();
 		for (int i = 0; i < 5; i++)
 		{
@@ -155,6 +151,17 @@ public static class Scene
 				() => buildingMenu.ShowHealthFacilityDetails(index), () => buildingManager.SelectedFacility(index), () => buildingManager.PreviewBuilding(index));
 		}
 		MakeButton("BuildButton", right, gameController.PlaceHealthFacility, ui.HideBuildingMenu);
+		// The notices lie over the Build button and take its touch while they show.
+		Func<string, string, GameObject> notice = (p_name, p_text) =>
+		{
+			Text text = MakeText(p_name, right, p_text);
+			((RectTransform)text.transform).sizeDelta = new Vector2(200f, 40f);
+			return text.gameObject;
+		};
+		buildingMenu.noSpaceConfirmation = notice("NoSpace", "Não há espaço");
+		buildingMenu.noMoneyConfirmation = notice("NoMoney", "Dinheiro insuficiente");
+		buildingMenu.notAccessibleConfirmation = notice("NotAccessible", "Não acessível");
+		buildingMenu.notAccessibleConfirmation.SetActive(false);
 
 		var details0 = Make("OperationalDetailsWindow", canvas.transform, typeof(RectTransform));
 		var window = details0.AddComponent<OperationalDetailsWindow>();

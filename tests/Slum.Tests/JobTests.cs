@@ -202,7 +202,10 @@ public class JobTests
 		Assert.Equal("Facility0", renderer.sprite.name);
 		game.Run("call MoneyIndicator SetMoney 1000", "call BuildingMenu ShowHealthFacilityDetails 0");
 		Assert.NotNull(GameObject.Find("NoMoney"));
-		game.Run("call MoneyIndicator SetMoney 3000", "click BuildButton", "wait 0.5");
+		game.Run("click BuildButton", "wait 0.5");
+		Assert.Equal(TileStatus.Available, tile.tileStatus);
+		Assert.Equal(1000, Game.Controller.GetTotalMoney());
+		game.Run("call MoneyIndicator SetMoney 3000", "call BuildingMenu ShowHealthFacilityDetails 0", "click BuildButton", "wait 0.5");
 		Assert.Equal(TileStatus.HealthFacility, tile.tileStatus);
 		Assert.Equal(TileStatus.HealthFacility, tile.horizontalSecondTile.tileStatus);
 		Assert.Equal("Posto de Saúde", tile.GetOccupantFacility().GetName());
