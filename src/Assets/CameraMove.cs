@@ -229,6 +229,8 @@ public class CameraMove : MonoBehaviour
     public void StopMoving()
     {
         StopAllCoroutines();
+        m_isCameraAutomaticMoving = false;
+        m_isCameraAutomaticZooming = false;
     }
 
     /// <summary>
@@ -254,14 +256,14 @@ public class CameraMove : MonoBehaviour
     public void MoveCameraByDrag(Vector2 p_dragDelta)
     {
         var newCameraPosition = m_cameraTransform.position;
-        if(m_mainCamera.ViewportToWorldPoint(k_viewportLeft).x > upperLeftLimit.position.x)
+        if(m_mainCamera.ViewportToWorldPoint(k_viewportLeft).x > upperLeftLimit.position.x || p_dragDelta.x < 0)
         {
-            if(m_mainCamera.ViewportToWorldPoint(k_viewportRight).x < upperRightLimit.position.x)
+            if(m_mainCamera.ViewportToWorldPoint(k_viewportRight).x < upperRightLimit.position.x || p_dragDelta.x > 0)
                 newCameraPosition.x -= p_dragDelta.x * cameraDragSpeed;
         }
-        if(m_mainCamera.ViewportToWorldPoint(k_viewportBottom).y > bottomLeftLimit.position.y)
+        if(m_mainCamera.ViewportToWorldPoint(k_viewportBottom).y > bottomLeftLimit.position.y || p_dragDelta.y < 0)
         {
-            if(m_mainCamera.ViewportToWorldPoint(k_viewportUpper).y < upperRightLimit.position.y)
+            if(m_mainCamera.ViewportToWorldPoint(k_viewportUpper).y < upperRightLimit.position.y || p_dragDelta.y > 0)
                 newCameraPosition.y -= p_dragDelta.y * cameraDragSpeed;
         }
         m_cameraTransform.position = newCameraPosition;
@@ -278,7 +280,7 @@ public class CameraMove : MonoBehaviour
         if(m_mainCamera.ViewportToWorldPoint(k_viewportLeft).x < upperLeftLimit.position.x)
         {
             float zoomWeigh = m_mainCamera.orthographicSize / maxOrthographicSize;
-            newCameraPositionX += (Mathf.Abs(m_mainCamera.ViewportToWorldPoint(k_viewportLeft).x) - (Mathf.Abs(upperLeftLimit.position.x))) + (zoomWeigh);
+            newCameraPositionX += (upperLeftLimit.position.x - m_mainCamera.ViewportToWorldPoint(k_viewportLeft).x) + (zoomWeigh);
         }
         else if(m_mainCamera.ViewportToWorldPoint(k_viewportRight).x > upperRightLimit.position.x)
         {
@@ -292,7 +294,7 @@ public class CameraMove : MonoBehaviour
         if(m_mainCamera.ViewportToWorldPoint(k_viewportBottom).y < bottomLeftLimit.position.y)
         {
             float zoomWeigh = m_mainCamera.orthographicSize / maxOrthographicSize;
-            newCameraPositionY += (Mathf.Abs(m_mainCamera.ViewportToWorldPoint(k_viewportBottom).y) - (Mathf.Abs(bottomLeftLimit.position.y))) + zoomWeigh;
+            newCameraPositionY += (bottomLeftLimit.position.y - m_mainCamera.ViewportToWorldPoint(k_viewportBottom).y) + zoomWeigh;
         }
         else if(m_mainCamera.ViewportToWorldPoint(k_viewportUpper).y > upperRightLimit.position.y)
         {

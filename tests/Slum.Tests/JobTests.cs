@@ -366,6 +366,17 @@ public class JobTests
 		Vector3 before = camera.transform.position;
 		game.Run("drag 50 0");
 		Assert.Equal(before.x - 1f, camera.transform.position.x, 3);
+		// Dragged past the left edge, the camera can still be dragged back.
+		CameraMove cameraMove = Game.Controller.cameraMove;
+		cameraMove.MoveCameraByDrag(new Vector2(600, 0));
+		before = camera.transform.position;
+		cameraMove.MoveCameraByDrag(new Vector2(-50, 0));
+		Assert.Equal(before.x + 1f, camera.transform.position.x, 3);
+		// A move stopped halfway leaves the camera free to drag.
+		game.Run("call MainCamera MoveCameraBack", "wait 3", "call MainCamera MoveCameraTo -78,1,-10", "wait 0.1", "call MainCamera StopMoving");
+		before = camera.transform.position;
+		game.Run("drag 50 0");
+		Assert.Equal(before.x - 1f, camera.transform.position.x, 3);
 		game.Run("wait 3", "call MainCamera MoveCameraTo -78,1,-10", "wait 3");
 		Assert.Equal(new Vector3(-78, 1, -10), camera.transform.position);
 		game.Run("call MainCamera CentralizeCameraOnMap", "wait 3");
@@ -378,6 +389,11 @@ public class JobTests
 		game.Run("wait 1", "click PlayButton", "wait 3");
 		Vector3 block = tile.transform.parent.parent.position;
 		Assert.Equal(new Vector3(block.x + 9.15f, block.y + 2.85f, -5f), camera.transform.position);
+		// Past a left and a bottom limit that lie at positive coordinates, the camera goes back inside them.
+		foreach (Transform limit in Game.Controller.GetCurrentLevelGenerator().mapLimits) limit.position += new Vector3(200f, 200f, 0f);
+		game.Run("call MainCamera MoveCameraTo 110,195,-10", "wait 3", "call MainCamera MoveCameraBack", "wait 3");
+		Assert.True(camera.ViewportToWorldPoint(new Vector2(0f, 0.5f)).x > cameraMove.upperLeftLimit.position.x);
+		Assert.True(camera.ViewportToWorldPoint(new Vector2(0.5f, 0f)).y > cameraMove.bottomLeftLimit.position.y);
 	}
 
 	[Fact]
