@@ -108,6 +108,20 @@ public class RuleTests
 		Assert.Equal(TileStatus.Building, tile.horizontalSecondTile.tileStatus);
 		tile.RemoveGenericBuilding();
 		Assert.Equal(TileStatus.Available, tile.horizontalSecondTile.tileStatus);
+		// Two tiles stacked: the vertical second tile is taken and freed with the building or the facility.
+		GridTile top = Game.Tiles().First(t => t.verticalMainTile && t.tileStatus == TileStatus.Available &&
+			t.verticalSecondTile.tileStatus == TileStatus.Available && t.horizontalSecondTile.tileStatus == TileStatus.Available);
+		top.PlaceGenericBuilding(null, BuildingSize.TwoTilesVertical);
+		top.RemoveGenericBuilding();
+		Assert.Equal(TileStatus.Available, top.verticalSecondTile.tileStatus);
+		top.PlaceHealthFacility(null, BuildingSize.TwoTilesVertical, 0);
+		Assert.Equal(TileStatus.HealthFacility, top.verticalSecondTile.tileStatus);
+		Assert.Equal(TileStatus.Available, top.horizontalSecondTile.tileStatus);
+		Assert.Equal(7, top.GetHealthFacilitySpriteRenderer().sortingOrder);
+		top.RemoveHealthFacility();
+		game.Run("wait 0.1");
+		Assert.Equal(TileStatus.Available, top.verticalSecondTile.tileStatus);
+		Assert.Null(top.verticalSecondTile.transform.GetChild(0).GetComponent<HealthFacilityTrigger>());
 		tile.buildingFacilityDefaultOrderLayer = 12;
 		tile.SetStatus(TileStatus.Available);
 		Assert.Equal(TileStatus.Unavailable, tile.tileStatus);

@@ -80,8 +80,8 @@ public class GridTile : MonoBehaviour {
 			horizontalSecondTile.SetHealthFacility(m_occupantHealthFacility);
 			break;
 		case BuildingSize.TwoTilesVertical:
-			m_buildingSpriteRenderer.sortingOrder = horizontalTwoTilesLayerOrder;
-			horizontalSecondTile.SetHealthFacility(m_occupantHealthFacility);
+			m_buildingSpriteRenderer.sortingOrder = verticalTwoTilesLayerOrder;
+			verticalSecondTile.SetHealthFacility(m_occupantHealthFacility);
 			break;
 		}
 		if(p_healthFacilityIndex == 3) // index emergency
@@ -109,6 +109,9 @@ public class GridTile : MonoBehaviour {
 		if(m_buildingSize == BuildingSize.TwoTilesHorizontal){		
 			horizontalSecondTile.SetStatus(TileStatus.Available);
 			Destroy(horizontalSecondTile.transform.GetChild(0).GetComponent<HealthFacilityTrigger>());
+		}else if(m_buildingSize == BuildingSize.TwoTilesVertical){
+			verticalSecondTile.SetStatus(TileStatus.Available);
+			Destroy(verticalSecondTile.transform.GetChild(0).GetComponent<HealthFacilityTrigger>());
 		}
 		
 	}
@@ -201,6 +204,8 @@ public class GridTile : MonoBehaviour {
 			
 		if(m_buildingSize == BuildingSize.TwoTilesHorizontal){
 			horizontalSecondTile.SetStatus(TileStatus.Available);
+		}else if(m_buildingSize == BuildingSize.TwoTilesVertical){
+			verticalSecondTile.SetStatus(TileStatus.Available);
 		}
 	}
 }
