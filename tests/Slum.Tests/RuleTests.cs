@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -15,7 +16,11 @@ public class RuleTests
 		gameData.elderDiseaseProbability = new int[4];
 		gameObject.SetActive(true);
 
-		gameData.UpdateLevelData(0);
+		// The table's dots are decimal points on a machine whose culture writes a comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("pt-BR");
+		try { gameData.UpdateLevelData(0); }
+		finally { CultureInfo.CurrentCulture = culture; }
 		Assert.Equal(10, gameData.totalPeople);
 		Assert.Equal(0.25f, gameData.gridTilesOccupation);
 		Assert.Equal(100, gameData.youngProbability + gameData.elderProbability);

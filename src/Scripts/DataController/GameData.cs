@@ -67,7 +67,7 @@ public class GameData : MonoBehaviour
 	{
 		string[] levelValues = new string[gameData.Values.Count];
 		gameData.TryGetValue (p_key, out levelValues);
-		return (T) System.Convert.ChangeType(levelValues[p_level], typeof(T));;
+		return (T) System.Convert.ChangeType(levelValues[p_level], typeof(T), System.Globalization.CultureInfo.InvariantCulture);;
 	}
 
 	public void UpdateLevelData(int p_level)
