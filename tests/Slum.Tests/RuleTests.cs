@@ -91,15 +91,19 @@ public class RuleTests
 		game.StartLevel1();
 		game.Run("click PlayButton", "wait 1.5");
 		AmbulanceController ambulances = AmbulanceController.instance;
-		Person[] people = Game.People().Where(p => p.personWalk.startingPoint.ambulanceFinalSearchingPoint).Take(2).ToArray();
+		Person[] people = Game.People().Where(p => p.personWalk.startingPoint.ambulanceFinalSearchingPoint).Take(3).ToArray();
 		foreach (Person person in people) ambulances.PersonNeedAmbulance(person.personWalk.startingPoint, person);
 		Assert.Equal(people, ambulances.m_peopleNeedingAmbulance);
 		ambulances.PersonDied(people[1]);
-		Assert.Equal(new[] { people[0] }, ambulances.m_peopleNeedingAmbulance);
+		Assert.Equal(new[] { people[0], people[2] }, ambulances.m_peopleNeedingAmbulance);
 		Assert.Null(ambulances.GetAvailableAmbulance());
+		// The three ambulances of a new Emergência serve everyone still waiting.
 		game.Build(3);
 		Assert.Empty(ambulances.m_peopleNeedingAmbulance);
-		Assert.Same(people[0], Object.FindObjectOfType<Ambulance>().personToTake);
+		Person[] taken = Object.FindObjectsOfType<Ambulance>().Select(a => a.personToTake).ToArray();
+		Assert.Equal(2, taken.Length);
+		Assert.Contains(people[0], taken);
+		Assert.Contains(people[2], taken);
 	}
 
 	[Fact]

@@ -73,7 +73,7 @@ public class AmbulanceController : MonoBehaviour
 			if(ambulance.isOut)
 				continue;
 
-			if(ambulance.emergencyServing.transform.parent.GetComponent<GridTile>().GetOccupantFacility().GetCapacity() - m_ambulancesOut < 0)
+			if(ambulance.emergencyServing.transform.parent.GetComponent<GridTile>().GetOccupantFacility().GetCapacity() - m_ambulancesOut <= 0)
 				continue;
 
 			SendAmbulance(ambulance, personPoint, person);
@@ -120,7 +120,8 @@ public class AmbulanceController : MonoBehaviour
 
 		m_totalAvailableAmbulances += 3;
 
-		CheckAmbulanceCalls();
+		for(int i = 0; i < 3; i++)
+			CheckAmbulanceCalls();
 	}
 
 	public void PersonNeedAmbulance(SidewalkPoint p_personPoint, Person p_person)
@@ -136,7 +137,7 @@ public class AmbulanceController : MonoBehaviour
 			if(ambulance.isOut)
 				continue;
 
-			if(ambulance.emergencyServing.transform.parent.GetComponent<GridTile>().GetOccupantFacility().GetCapacity() - m_ambulancesOut < 0)
+			if(ambulance.emergencyServing.transform.parent.GetComponent<GridTile>().GetOccupantFacility().GetCapacity() - m_ambulancesOut <= 0)
 				continue;					
 
 			SendAmbulance(ambulance, p_personPoint, p_person);
