@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -148,5 +149,58 @@ public class RuleTests
 		game.Run("call GameController ExtraPoints 40", "call GameController RepeatStage");
 		Assert.Equal(6000, Game.Controller.GetTotalMoney());
 		Assert.Equal(0, Game.Controller.pointsIndicator.GetTotalPoints());
+	}
+
+	static StreetPoint Street(float p_x, float p_y, int p_pointX, int p_pointY)
+	{
+		var point = new GameObject("Street").AddComponent<StreetPoint>();
+		point.transform.position = new Vector3(p_x, p_y, 0f);
+		point.pointX = p_pointX;
+		point.pointY = p_pointY;
+		return point;
+	}
+
+	static List<StreetPoint> AmbulancePath(StreetPoint p_from, StreetPoint p_to)
+	{
+		var ambulanceObject = new GameObject("Ambulance");
+		ambulanceObject.SetActive(false);
+		ambulanceObject.AddComponent<SpriteRenderer>();
+		var ambulance = ambulanceObject.AddComponent<Ambulance>();
+		ambulance.m_path = new List<StreetPoint>();
+		ambulance.startingPoint = p_from;
+		ambulance.initialSearchingPoint = p_to;
+		ambulanceObject.SetActive(true);
+		Player.Wait(0.5f);
+		return ambulance.m_path;
+	}
+
+	[Fact]
+	public void StreetPathsEndAtTheFinalPointOrWhereTheyWouldGoRound()
+	{
+		new Game();
+		// The fallback's sixth choice steps onto the final point: the path ends there.
+		StreetPoint start = Street(0f, 0f, 0, 0), final = Street(1f, 0f, 1, 1), past = Street(1.5f, 0f, 2, 1);
+		start.nextPointOnX = final;
+		start.nextPointOnY = Street(0f, 5f, 0, 5);
+		final.nextPointOnX = past;
+		Assert.Equal(new[] { start, final }, AmbulancePath(start, final));
+
+		// The nearest choices lead round a loop away from the final point: the path stops where it would repeat.
+		StreetPoint a = Street(0f, 0f, 0, 0), b = Street(0f, 1f, 1, 1), c = Street(1f, 1f, 2, 2), d = Street(1f, 0f, 3, 3);
+		StreetPoint exit = Street(-1f, 0f, 50, 50), far = Street(-5f, 0f, 60, 60), goal = Street(-1f, 5f, 100, 100);
+		a.nextPointOnX = exit;
+		a.nextPointOnY = b;
+		b.nextPointOnX = c;
+		c.nextPointOnY = d;
+		d.nextPointOnX = a;
+		exit.nextPointOnX = far;
+		far.nextPointOnY = goal;
+		Assert.Equal(new[] { a, b, c, d, a }, AmbulancePath(a, goal));
+		var pathfinding = new GameObject("AmbulancePathfinding").AddComponent<AmbulancePathfinding>();
+		pathfinding.m_path = new List<StreetPoint>();
+		pathfinding.startPoint = a;
+		pathfinding.finalPoint = goal;
+		Player.Wait(0.5f);
+		Assert.Equal(new[] { a, b, c, d, a }, pathfinding.m_path);
 	}
 }

@@ -304,12 +304,13 @@ public class Ambulance : MonoBehaviour {
 					case 5:
 						m_path.Add(tempPoint.nextPointOnX);
 						tempPoint = tempPoint.nextPointOnX;
-					continue;
+					break;
 				}
 
 			}
 
-			if (tempPoint == finalPoint) {
+			// Back at a point already passed, the same choices would only go round again.
+			if (tempPoint == finalPoint || m_path.IndexOf(tempPoint) < m_path.Count - 1) {
 				pathCompleted = true;
 			}
 

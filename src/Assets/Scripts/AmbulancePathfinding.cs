@@ -200,7 +200,8 @@ public class AmbulancePathfinding : MonoBehaviour
                 
             }
 
-            if (currentPoint == finalPoint)
+            // Back at a point already passed, the same choices would only go round again.
+            if (currentPoint == finalPoint || m_path.IndexOf(currentPoint) < m_path.Count - 1)
             {
                 pathCompleted = true;
             }
