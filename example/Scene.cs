@@ -163,9 +163,7 @@ public static class Scene
 		buildingMenu.notAccessibleConfirmation = notice("NotAccessible", "Não acessível");
 		buildingMenu.notAccessibleConfirmation.SetActive(false);
 
-		var details0 = Make("OperationalDetailsWindow", canvas.transform, typeof(RectTransform));
-		var window = details0.AddComponent<OperationalDetailsWindow>();
-		details0.AddComponent<CanvasGroup>().alpha = 0f;
+		var window = Group("OperationalDetailsWindow", canvas.transform, 0f).gameObject.AddComponent<OperationalDetailsWindow>();
 		ui.operationalDetailsWindow = window;
 		window.title = MakeText("Title", window.transform);
 		window.ocupationText = MakeText("Occupation", window.transform);

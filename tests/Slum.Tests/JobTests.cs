@@ -263,6 +263,10 @@ public class JobTests
 		var game = new Game();
 		game.StartLevel1();
 		GridTile tile = game.Build(0);
+		// The window takes no click before it first shows.
+		game.Run("click GiveUpButton");
+		Assert.Equal(TileStatus.HealthFacility, tile.tileStatus);
+		Assert.Empty(game.errors);
 		game.Touch(tile.transform.position);
 		Assert.Equal("Posto de Saúde", Game.Text("Title"));
 		game.Run("wait 0.1");
