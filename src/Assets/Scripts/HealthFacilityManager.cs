@@ -68,7 +68,9 @@ public class HealthFacilityManager : MonoBehaviour {
 
   public void OnTriggerEnter2D(Collider2D other) {
     if (capacity == 0) {
-      StageStats.instance.NoCapacityAt(m_healthFacilityName);
+      if (treatedDiseaseTypes[ (int) other.GetComponent<Person>().diseaseType - 1 ]) {
+        StageStats.instance.NoCapacityAt(m_healthFacilityName);
+      }
       return;
     }
     Person person = other.GetComponent<Person>();

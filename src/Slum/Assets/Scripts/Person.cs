@@ -284,10 +284,10 @@ public class Person : MonoBehaviour
 
     IEnumerator TreatingCalculation()
     {        
-        StageStats.instance.TreatmentCost(diseaseType, m_treatmentCost);
         GameController gameController = GameController.instance;
         if(life == 100)
         {
+            StageStats.instance.TreatmentCost(diseaseType, m_treatmentCost);
             gameController.MoneySpent(m_treatmentCost);
         }
             
