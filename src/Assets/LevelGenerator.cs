@@ -34,27 +34,27 @@ public class LevelGenerator : MonoBehaviour
 	{
 		Camera.main.backgroundColor = cameraBackgroundColor;
 
-		int[] m_tilesAvailable;
-		m_tilesAvailable = new int[this.blockList.Count];
+		int[] tilesOccupied;
+		tilesOccupied = new int[this.blockList.Count];
 
 		this.m_indexesList.Clear();
 
 		for (int w = 0; w < this.blockList.Count; w++)
 		{
 			this.m_indexesList.Add(w);
-			m_tilesAvailable[w] = 0;
+			tilesOccupied[w] = 0;
 		}
 
-		int m_tilesToOccupy = Mathf.FloorToInt(this.blockList.Count * 8 * p_occupationPercentage);
-		int m_maxTilesPerBlock = Mathf.CeilToInt(p_occupationPercentage * 8);
+		int tilesToOccupy = Mathf.FloorToInt(this.blockList.Count * 8 * p_occupationPercentage);
+		int maxTilesPerBlock = Mathf.CeilToInt(p_occupationPercentage * 8);
 
-		for (int i = 0; i < m_tilesToOccupy; i++)
+		for (int i = 0; i < tilesToOccupy; i++)
 		{
-			int m_blockIndex = Random.Range(0, this.m_indexesList.Count);
-			int m_blockToPickUp = this.m_indexesList [m_blockIndex];
+			int blockIndex = Random.Range(0, this.m_indexesList.Count);
+			int blockToPickUp = this.m_indexesList [blockIndex];
 
 			this.gridTileList.Clear ();
-			foreach (GridTile gridTile in this.blockList[m_blockToPickUp].GetComponentsInChildren<GridTile>())
+			foreach (GridTile gridTile in this.blockList[blockToPickUp].GetComponentsInChildren<GridTile>())
 			{
 				this.gridTileList.Add(gridTile);
 			}
@@ -62,25 +62,25 @@ public class LevelGenerator : MonoBehaviour
 			this.m_housePlaced = false;
 			while (!this.m_housePlaced)
 			{
-				int m_tileIndex = Random.Range(0, this.gridTileList.Count);
-				if (this.gridTileList[m_tileIndex].tileStatus == TileStatus.Available)
+				int tileIndex = Random.Range(0, this.gridTileList.Count);
+				if (this.gridTileList[tileIndex].tileStatus == TileStatus.Available)
 				{
-					int m_houseIndex = Random.Range(0, this.genericBuildings.Length);
-					this.gridTileList[m_tileIndex].CheckAvailability();
-					switch (this.genericBuildings[m_houseIndex].buildingSize)
+					int houseIndex = Random.Range(0, this.genericBuildings.Length);
+					this.gridTileList[tileIndex].CheckAvailability();
+					switch (this.genericBuildings[houseIndex].buildingSize)
 					{
 					case BuildingSize.OneTile:
-						this.gridTileList[m_tileIndex].PlaceGenericBuilding(this.genericBuildings[m_houseIndex].sprite, this.genericBuildings[m_houseIndex].buildingSize);
+						this.gridTileList[tileIndex].PlaceGenericBuilding(this.genericBuildings[houseIndex].sprite, this.genericBuildings[houseIndex].buildingSize);
 						this.m_housePlaced = true;
-						m_tilesAvailable[this.m_indexesList[m_blockIndex]]++;
+						tilesOccupied[this.m_indexesList[blockIndex]]++;
 						break;
 						
 					case BuildingSize.TwoTilesHorizontal:
-						if (this.gridTileList[m_tileIndex].horizontalTileAvailable && m_tilesAvailable[this.m_indexesList[m_blockIndex]] + 2 <= m_maxTilesPerBlock)
+						if (this.gridTileList[tileIndex].horizontalTileAvailable && tilesOccupied[this.m_indexesList[blockIndex]] + 2 <= maxTilesPerBlock)
 						{
-							this.gridTileList[m_tileIndex].PlaceGenericBuilding(this.genericBuildings[m_houseIndex].sprite, this.genericBuildings[m_houseIndex].buildingSize);
+							this.gridTileList[tileIndex].PlaceGenericBuilding(this.genericBuildings[houseIndex].sprite, this.genericBuildings[houseIndex].buildingSize);
 							this.m_housePlaced = true;
-							m_tilesAvailable[this.m_indexesList[m_blockIndex]] += 2;
+							tilesOccupied[this.m_indexesList[blockIndex]] += 2;
 							i++;
 						}
 						else
@@ -90,11 +90,11 @@ public class LevelGenerator : MonoBehaviour
 						break;
 						
 					case BuildingSize.TwoTilesVertical:
-						if (this.gridTileList[m_tileIndex].verticalTileAvailable && m_tilesAvailable[this.m_indexesList[m_blockIndex]] + 2 <= m_maxTilesPerBlock)
+						if (this.gridTileList[tileIndex].verticalTileAvailable && tilesOccupied[this.m_indexesList[blockIndex]] + 2 <= maxTilesPerBlock)
 						{
-							this.gridTileList[m_tileIndex].PlaceGenericBuilding(this.genericBuildings[m_houseIndex].sprite, this.genericBuildings[m_houseIndex].buildingSize);
+							this.gridTileList[tileIndex].PlaceGenericBuilding(this.genericBuildings[houseIndex].sprite, this.genericBuildings[houseIndex].buildingSize);
 							this.m_housePlaced = true;
-							m_tilesAvailable[this.m_indexesList[m_blockIndex]] += 2;
+							tilesOccupied[this.m_indexesList[blockIndex]] += 2;
 							i++;
 						}
 						else
@@ -106,13 +106,13 @@ public class LevelGenerator : MonoBehaviour
 				}
 				else
 				{
-					this.gridTileList.RemoveAt(m_tileIndex);
+					this.gridTileList.RemoveAt(tileIndex);
 				}
 			}
 
-			if(m_tilesAvailable[this.m_indexesList[m_blockIndex]] >= m_maxTilesPerBlock)
+			if(tilesOccupied[this.m_indexesList[blockIndex]] >= maxTilesPerBlock)
 			{
-				this.m_indexesList.RemoveAt(m_blockIndex);
+				this.m_indexesList.RemoveAt(blockIndex);
 			}
 		}
 

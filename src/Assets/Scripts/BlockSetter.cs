@@ -19,23 +19,23 @@ public class BlockSetter : MonoBehaviour
 
 		foreach (GridTile childGridTile in this.GetComponentsInChildren<GridTile>())
 		{
-			string m_name = childGridTile.transform.name;
-			m_name = m_name.Remove(14, 1);
-			m_name = m_name.Insert(14, this.blockName[this.blockName.Length - 2].ToString());
-			m_name = m_name.Remove(15, 1);
-			m_name = m_name.Insert(15, this.blockName[this.blockName.Length - 1].ToString());
-			childGridTile.transform.name = m_name;
+			string childName = childGridTile.transform.name;
+			childName = childName.Remove(14, 1);
+			childName = childName.Insert(14, this.blockName[this.blockName.Length - 2].ToString());
+			childName = childName.Remove(15, 1);
+			childName = childName.Insert(15, this.blockName[this.blockName.Length - 1].ToString());
+			childGridTile.transform.name = childName;
 		}
 		foreach (SidewalkPoint childSidewalkPoint in this.GetComponentsInChildren<SidewalkPoint>())
 		{
-			string m_name = childSidewalkPoint.transform.name;
-			if(m_name.Length > 11)
+			string childName = childSidewalkPoint.transform.name;
+			if(childName.Length > 11)
 			{
-				m_name = m_name.Remove(15, 1);
-				m_name = m_name.Insert(15, this.blockName[this.blockName.Length - 2].ToString());
-				m_name = m_name.Remove(16, 1);
-				m_name = m_name.Insert(16, this.blockName[this.blockName.Length - 1].ToString());
-				childSidewalkPoint.transform.name = m_name;
+				childName = childName.Remove(15, 1);
+				childName = childName.Insert(15, this.blockName[this.blockName.Length - 2].ToString());
+				childName = childName.Remove(16, 1);
+				childName = childName.Insert(16, this.blockName[this.blockName.Length - 1].ToString());
+				childSidewalkPoint.transform.name = childName;
 			}
 			childSidewalkPoint.blockLayerName = this.blockName;
 		}

@@ -14,10 +14,10 @@ public class CameraGridTest : MonoBehaviour
 		{
 			return;
 		}
-		GameObject m_camera = GameObject.Find("SceneCamera");
-		if (m_camera != null)
+		GameObject sceneCamera = GameObject.Find("SceneCamera");
+		if (sceneCamera != null)
 		{
-			gridOffsetX = m_camera.GetComponent<Camera>().pixelRect.yMax * 1.7425f / m_camera.GetComponent<Camera>().pixelRect.xMax;
+			gridOffsetX = sceneCamera.GetComponent<Camera>().pixelRect.yMax * 1.7425f / sceneCamera.GetComponent<Camera>().pixelRect.xMax;
 		}
 		if (!mat)
 		{

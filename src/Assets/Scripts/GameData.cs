@@ -121,45 +121,45 @@ public class GameData : MonoBehaviour
 
 	public int GetDiseaseType(bool p_isYoung)
 	{
-		int[] m_array;
+		int[] diseaseProbability;
 		if (p_isYoung)
 		{
-			m_array = this.youngDiseaseProbability;
+			diseaseProbability = this.youngDiseaseProbability;
 		}
 		else
 		{
-			m_array = this.elderDiseaseProbability;
+			diseaseProbability = this.elderDiseaseProbability;
 		}
 
-		int m_rand = Random.Range(0, 100);
-		int m_index = 0;
-		if (m_rand < m_array[m_index])
+		int rand = Random.Range(0, 100);
+		int index = 0;
+		if (rand < diseaseProbability[index])
 		{
-			return m_index + 1;
+			return index + 1;
 		}
 		else
 		{
-			m_rand -= m_array[m_index];
-			m_index += 1;
-			if (m_rand < m_array[m_index])
+			rand -= diseaseProbability[index];
+			index += 1;
+			if (rand < diseaseProbability[index])
 			{
-				return m_index + 1;
+				return index + 1;
 			}
 			else
 			{
-				m_rand -= m_array[m_index];
-				m_index += 1;
-				if (m_rand < m_array[m_index])
+				rand -= diseaseProbability[index];
+				index += 1;
+				if (rand < diseaseProbability[index])
 				{
-					return m_index + 1;
+					return index + 1;
 				}
 				else
 				{
-					m_rand -= m_array[m_index];
-					m_index += 1;
-					if (m_rand < m_array[m_index])
+					rand -= diseaseProbability[index];
+					index += 1;
+					if (rand < diseaseProbability[index])
 					{
-						return m_index + 1;
+						return index + 1;
 					}
 				}
 			}

@@ -10,7 +10,7 @@ public class GuidedTutorialController : MonoBehaviour {
   public GameObject nextMessageClickDetector;
   public Button playButton;
   public GameObject[] messageBoxes;
-  private int p_currentMessageIndex;
+  private int m_currentMessageIndex;
 
   public static GuidedTutorialController instance {
     get {
@@ -22,15 +22,15 @@ public class GuidedTutorialController : MonoBehaviour {
   }
 
   public void OnEnable() {
-    p_currentMessageIndex = 0;
-    messageBoxes[p_currentMessageIndex].SetActive(true);
+    m_currentMessageIndex = 0;
+    messageBoxes[m_currentMessageIndex].SetActive(true);
   }
 
   public void NextMessage() {
-    messageBoxes[p_currentMessageIndex].SetActive(false);
-    if (messageBoxes.Length - 1 != p_currentMessageIndex) {
-      p_currentMessageIndex++;
-      messageBoxes[p_currentMessageIndex].SetActive(true);
+    messageBoxes[m_currentMessageIndex].SetActive(false);
+    if (messageBoxes.Length - 1 != m_currentMessageIndex) {
+      m_currentMessageIndex++;
+      messageBoxes[m_currentMessageIndex].SetActive(true);
     }
   }
 
@@ -56,14 +56,14 @@ public class GuidedTutorialController : MonoBehaviour {
   public void JumpTutorial() {
     playButton.onClick.RemoveAllListeners();
     StopAllCoroutines();
-    messageBoxes[p_currentMessageIndex].SetActive(false);
+    messageBoxes[m_currentMessageIndex].SetActive(false);
     gameObject.SetActive(false);
     GameController.instance.JumpTutorial();
   }
 
   public void ResumeGame() {
     GameController.instance.PlayPressed();
-    messageBoxes[p_currentMessageIndex].SetActive(false);
+    messageBoxes[m_currentMessageIndex].SetActive(false);
     gameObject.SetActive(false);
   }
 

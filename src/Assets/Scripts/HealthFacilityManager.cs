@@ -89,10 +89,10 @@ public class HealthFacilityManager : MonoBehaviour {
 
   public void SetHealthFacilityIndex(int p_index) {
     m_healthFacilityIndex = p_index;
-    HealthFacilityDetails p_healthFacilityDetails = GameData.instance.healthFacilities[p_index];
-    capacity = p_healthFacilityDetails.capacity;
-    treatedDiseaseTypes = p_healthFacilityDetails.treatedDiseaseTypes;
-    m_healthFacilityName = p_healthFacilityDetails.facilityName;
+    HealthFacilityDetails healthFacilityDetails = GameData.instance.healthFacilities[p_index];
+    capacity = healthFacilityDetails.capacity;
+    treatedDiseaseTypes = healthFacilityDetails.treatedDiseaseTypes;
+    m_healthFacilityName = healthFacilityDetails.facilityName;
     m_totalCapacity = capacity;
   }
 
