@@ -20,8 +20,7 @@ public class CapacityBar : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector3 tempPosition = Camera.main.WorldToScreenPoint(m_anchor);
-        transform.position = tempPosition;
+        transform.position = Camera.main.WorldToScreenPoint(m_anchor);
 
         float tempScale = 5.0f / Camera.main.orthographicSize;
         m_rectScale.Set(tempScale, tempScale, 0);
@@ -38,8 +37,7 @@ public class CapacityBar : MonoBehaviour
         else
         {
             m_barFrame.gameObject.SetActive(true);
-            float tempCapacity = (float)(m_totalCapacity - p_currentCapacity) / m_totalCapacity;
-            tempScale.x = tempCapacity * 111.0f;
+            tempScale.x = (float)(m_totalCapacity - p_currentCapacity) / m_totalCapacity * 111.0f;
         }
         m_barFrame.sizeDelta = tempScale;
     }

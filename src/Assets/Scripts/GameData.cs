@@ -65,9 +65,9 @@ public class GameData : MonoBehaviour
 
 	public T GetValue<T>(string p_key, int p_level)
 	{
-		string[] levelValues = new string[gameData.Values.Count];
+		string[] levelValues;
 		gameData.TryGetValue (p_key, out levelValues);
-		return (T) System.Convert.ChangeType(levelValues[p_level], typeof(T), System.Globalization.CultureInfo.InvariantCulture);;
+		return (T) System.Convert.ChangeType(levelValues[p_level], typeof(T), System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public void UpdateLevelData(int p_level)

@@ -36,7 +36,7 @@ public class HealthFacilityManager : MonoBehaviour {
   }
 
   private void Update() {
-    float resultFromDivision = (float) capacity / (float) m_totalCapacity;
+    float resultFromDivision = (float) capacity / m_totalCapacity;
     if (resultFromDivision < 1f && m_isShowingCoins == false) {
       StartCoroutine( ShowCoins( resultFromDivision ) );
     }

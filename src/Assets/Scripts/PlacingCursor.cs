@@ -54,12 +54,12 @@ public class PlacingCursor : MonoBehaviour
         StopCoroutine("FollowMouse");
     }
 
-    public void AttachToGrid(Vector3 p_gridTransform)
+    public void AttachToGrid(Vector3 p_gridPosition)
     {
         m_shouldFollowMouse = false;
         StopCoroutine("FollowMouse");
         m_spriteRenderer.color = possiblePlacement;
-        m_transform.localPosition = new Vector3(p_gridTransform.x, p_gridTransform.y, p_gridTransform.z);
+        m_transform.localPosition = p_gridPosition;
     }
 
     public void DetachFromGrid()

@@ -34,20 +34,20 @@ public class StageOverWindow : MonoBehaviour {
 		}
 
 		m_tempSize = curedFrame.sizeDelta;
-		m_tempSize.x = (float)p_totalCured / (float)p_totalPerson * 220f;
+		m_tempSize.x = (float)p_totalCured / p_totalPerson * 220f;
 		curedFrame.sizeDelta = m_tempSize;
 
 		m_tempSize = curedObjectiveIndicator.anchoredPosition;
-		m_tempSize.x = (float)curedObjective / (float)p_totalPerson * 220f + 15;
+		m_tempSize.x = (float)curedObjective / p_totalPerson * 220f + 15;
 		curedObjectiveIndicator.anchoredPosition = m_tempSize;
 		curedObjectiveText.text = "Objetivo(" + curedObjective + ")";
 
 		m_tempSize = diedFrame.sizeDelta;
-		m_tempSize.x = (float)p_totalDied / (float)p_totalPerson * 220f;
+		m_tempSize.x = (float)p_totalDied / p_totalPerson * 220f;
 		diedFrame.sizeDelta = m_tempSize;
 
 		m_tempSize = diedObjectiveIndicator.anchoredPosition;
-		m_tempSize.x = (float)deadObjective / (float)p_totalPerson * 220f + 15;
+		m_tempSize.x = (float)deadObjective / p_totalPerson * 220f + 15;
 		diedObjectiveIndicator.anchoredPosition = m_tempSize;
 		diedObjectiveText.text = "Máximo(" + deadObjective + ")";
 
