@@ -15,10 +15,10 @@ public class BuildingManager : MonoBehaviour
     {
         if(m_tileTarget != null)
         {
-            m_targetTileRenderer.color = new Color(1, 1, 1, 1);
+            m_targetTileRenderer.color = Color.white;
             m_targetTileRenderer.sprite = null;
 
-            m_mainTileRenderer.color = new Color(1, 1, 1, 1);
+            m_mainTileRenderer.color = Color.white;
             m_mainTileRenderer.sprite = null;
         }
 
@@ -64,9 +64,9 @@ public class BuildingManager : MonoBehaviour
             PreviewBuilding(m_healthFacilityIndex);
             return;
         }
-        m_mainTileRenderer.color = new Color(1, 1, 1, 1);
+        m_mainTileRenderer.color = Color.white;
         m_mainTileRenderer.sprite = null;
-        m_targetTileRenderer.color = new Color(1, 1, 1, 1);
+        m_targetTileRenderer.color = Color.white;
         m_targetTileRenderer.sprite = dummyBuilding;
     }
 
@@ -74,10 +74,10 @@ public class BuildingManager : MonoBehaviour
     {
         if(m_tileTarget == null)
             return;
-        m_targetTileRenderer.color = new Color(1, 1, 1, 1);
+        m_targetTileRenderer.color = Color.white;
         m_targetTileRenderer.sprite = null;
 
-        m_mainTileRenderer.color = new Color(1, 1, 1, 1);
+        m_mainTileRenderer.color = Color.white;
         m_mainTileRenderer.sprite = null;
 
         m_tileTarget = null;
@@ -93,8 +93,8 @@ public class BuildingManager : MonoBehaviour
         if(m_tileTarget == null)
             return;
 
-        m_targetTileRenderer.color = new Color(1, 1, 1, 1);
-        m_mainTileRenderer.color = new Color(1, 1, 1, 1);
+        m_targetTileRenderer.color = Color.white;
+        m_mainTileRenderer.color = Color.white;
 
         if(m_targetTileRenderer.sprite != null)
         {

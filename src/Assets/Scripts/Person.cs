@@ -102,7 +102,7 @@ public class Person : MonoBehaviour
             {
                 if (Random.Range(0, 100) < 5)
                 {
-                    m_decay = GameData.instance.GetDiseaseDecay(5);
+                    m_decay = GameData.instance.GetDiseaseDecay((int)DiseaseType.Emergency);
                     randomDisease = true;
                     StageStats.instance.NewEmergency(isYoung);
                 }
