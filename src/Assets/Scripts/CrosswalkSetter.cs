@@ -60,28 +60,28 @@ public class CrosswalkSetter : MonoBehaviour {
 		}
 		
 		
-		Transform higherPoints = higherSource.FindChild("SidewalkPoints").FindChild("Clockwise");
+		Transform higherClockwisePoints = higherSource.FindChild("SidewalkPoints").FindChild("Clockwise");
 		
 		localCrosswalkTransform.GetChild(2).GetComponent<SidewalkPoint>().neighborPoints[0] = ( 
-			higherPoints.GetChild(int.Parse(localCrosswalkTransform.GetChild(2).name[25].ToString()))
+			higherClockwisePoints.GetChild(int.Parse(localCrosswalkTransform.GetChild(2).name[25].ToString()))
 			.GetComponent<SidewalkPoint>());
 		
-		Transform higherPoints2 = higherSource.FindChild("SidewalkPoints").FindChild("CounterClockwise");
+		Transform higherCounterClockwisePoints = higherSource.FindChild("SidewalkPoints").FindChild("CounterClockwise");
 		
 		localCrosswalkTransform.GetChild(3).GetComponent<SidewalkPoint>().neighborPoints[0] = ( 
-			higherPoints2.GetChild(int.Parse(localCrosswalkTransform.GetChild(3).name[26].ToString()))
+			higherCounterClockwisePoints.GetChild(int.Parse(localCrosswalkTransform.GetChild(3).name[26].ToString()))
 			.GetComponent<SidewalkPoint>());
 		
-		Transform lowerPoints = lowerSource.FindChild("SidewalkPoints").FindChild("CounterClockwise");
+		Transform lowerCounterClockwisePoints = lowerSource.FindChild("SidewalkPoints").FindChild("CounterClockwise");
 		
 		localCrosswalkTransform.GetChild(6).GetComponent<SidewalkPoint>().neighborPoints[0] = ( 
-			lowerPoints.GetChild(int.Parse(localCrosswalkTransform.GetChild(6).name[26].ToString()))
+			lowerCounterClockwisePoints.GetChild(int.Parse(localCrosswalkTransform.GetChild(6).name[26].ToString()))
 			.GetComponent<SidewalkPoint>());
 		
-		Transform lowerPoints2 = lowerSource.FindChild("SidewalkPoints").FindChild("Clockwise");
+		Transform lowerClockwisePoints = lowerSource.FindChild("SidewalkPoints").FindChild("Clockwise");
 		
 		localCrosswalkTransform.GetChild(7).GetComponent<SidewalkPoint>().neighborPoints[0] = ( 
-			lowerPoints2.GetChild(int.Parse(localCrosswalkTransform.GetChild(7).name[25].ToString()))
+			lowerClockwisePoints.GetChild(int.Parse(localCrosswalkTransform.GetChild(7).name[25].ToString()))
 			.GetComponent<SidewalkPoint>());
 		
 	}

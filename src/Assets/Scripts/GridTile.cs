@@ -175,17 +175,17 @@ public class GridTile : MonoBehaviour {
 				verticalSecondTile.verticalTileAvailable = false;
 			break;
 		case BuildingSize.TwoTilesHorizontal:
-			SpriteRenderer spriteRenderer1 = GetHorizontalMainSpriteRenderer();
-			spriteRenderer1.sprite = p_buildingSprite;
-			spriteRenderer1.sortingOrder = horizontalTwoTilesLayerOrder;
+			SpriteRenderer horizontalMainRenderer = GetHorizontalMainSpriteRenderer();
+			horizontalMainRenderer.sprite = p_buildingSprite;
+			horizontalMainRenderer.sortingOrder = horizontalTwoTilesLayerOrder;
 			
 			horizontalSecondTile.SetStatus(TileStatus.Building);
 			horizontalTileAvailable = false;
 			break;
 		case BuildingSize.TwoTilesVertical:
-			SpriteRenderer spriteRenderer2 = GetVerticalMainSpriteRenderer();
-			spriteRenderer2.sprite = p_buildingSprite;
-			spriteRenderer2.sortingOrder = verticalTwoTilesLayerOrder;
+			SpriteRenderer verticalMainRenderer = GetVerticalMainSpriteRenderer();
+			verticalMainRenderer.sprite = p_buildingSprite;
+			verticalMainRenderer.sortingOrder = verticalTwoTilesLayerOrder;
 			
 			verticalSecondTile.SetStatus(TileStatus.Building);
 			verticalTileAvailable = false;

@@ -49,12 +49,12 @@ public class HealthFacilityManager : MonoBehaviour {
     Destroy(coinAnimations);
   }
 
-  private IEnumerator ShowCoins(float p_reason) {
+  private IEnumerator ShowCoins(float p_ratio) {
     m_isShowingCoins = true;
     int animationToPlay;
-    if (p_reason >= 0.666f) {
+    if (p_ratio >= 0.666f) {
       animationToPlay = 0;
-    } else if (p_reason >= 0.333f) {
+    } else if (p_ratio >= 0.333f) {
       animationToPlay = 1;
     } else {
       animationToPlay = 2;
