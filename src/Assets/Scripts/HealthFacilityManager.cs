@@ -67,13 +67,13 @@ public class HealthFacilityManager : MonoBehaviour {
   }
 
   public void OnTriggerEnter2D(Collider2D other) {
+    Person person = other.GetComponent<Person>();
     if (capacity == 0) {
-      if (treatedDiseaseTypes[ (int) other.GetComponent<Person>().diseaseType - 1 ]) {
+      if (treatedDiseaseTypes[ (int) person.diseaseType - 1 ]) {
         StageStats.instance.NoCapacityAt(m_healthFacilityName);
       }
       return;
     }
-    Person person = other.GetComponent<Person>();
     if (treatedDiseaseTypes[ (int) person.diseaseType - 1 ]) {
       if (GetComponent<PolygonCollider2D>() != null) {
         person.TreatmentFound(transform);  
